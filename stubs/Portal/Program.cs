@@ -1,0 +1,43 @@
+// Stand-in for the portal that hosts the modules: registers the framework stand-ins and signs a reader in by the cookie userId.
+using GALREVAN.BaseCategory.Business;
+using GALREVAN.BaseContact.Business.ResPartners;
+using GALREVAN.BaseService.Entities;
+using GALREVAN.Framework.MvcModules;
+using GALREVAN.Identity.Business;
+using GALREVAN.Identity.Models.UserModels;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Claims;
+using Weikio.PluginFramework.Abstractions;
+
+var builder = WebApplication.CreateBuilder(args);
+var users = builder.Configuration.GetSection("Users").Get<List<UserModel>>();
+var none = new NoService();
+builder.Services.AddControllersWithViews();
+builder.Services.AddRazorPages();
+builder.Services.AddSingleton(builder.Configuration.GetSection("TenantSettings").Get<TenantSettings>());
+builder.Services.AddSingleton<IUserService>(new UserService(users));
+builder.Services.AddSingleton<IResPartnerService>(
+    new ResPartnerService(builder.Configuration.GetSection("ResPartners").Get<List<ResPartnerEntity>>()));
+builder.Services.AddSingleton<IPortalSettingService>(none);
+builder.Services.AddSingleton<IBaseCategoryService>(none);
+builder.Services.AddSingleton<IPluginCatalog>(none);
+
+var app = builder.Build();
+app.Use((context, next) =>
+{
+    if (Guid.TryParse(context.Request.Cookies["userId"], out var id) && users.Any(u => u.Id == id))
+        context.User = new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, id.ToString()) }, "cookie"));
+    return next();
+});
+app.MapRazorPages();
+app.MapControllerRoute("default", "{controller}/{action}");
+app.Run();
+
+class NoService : IPortalSettingService, IBaseCategoryService, IPluginCatalog
+{
+}
