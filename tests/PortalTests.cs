@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Mvc.Testing;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -9,7 +10,9 @@ namespace GALREVAN.OPACModules.Tests
     public class PortalTests : IClassFixture<WebApplicationFactory<Program>>
     {
         private const string AccountPage = "/ca-nhan/thong-tin-tai-khoan.html";
+        private const string An = "11111111-1111-1111-1111-111111111111";
         private const string Binh = "22222222-2222-2222-2222-222222222222";
+        private static readonly byte[] Png = { 137, 80, 78, 71 };
         private readonly WebApplicationFactory<Program> _factory;
 
         public PortalTests(WebApplicationFactory<Program> factory)
@@ -29,6 +32,21 @@ namespace GALREVAN.OPACModules.Tests
             return WebUtility.HtmlDecode(await Client(userId).GetStringAsync(url));
         }
 
+        private async Task<string> Post(string userId, string email, string fileName)
+        {
+            var form = new MultipartFormDataContent
+            {
+                { new StringContent(userId), "UserId" },
+                { new StringContent("Nguyễn Văn Mới"), "Name" },
+                { new StringContent(email), "Email" },
+                { new StringContent("01/02/2003"), "Birthdate" },
+                { new StringContent("/?saved=1"), "returnUrl" },
+                { new ByteArrayContent(Png), "AvatarFile", fileName }
+            };
+            var response = await Client(An).PostAsync("/LibraryAccountInformation/UpdateLibraryAccountInfo", form);
+            return response.Headers.Location.OriginalString;
+        }
+
         [Fact]
         public async Task AccountPageShowsSignedInReaderAndNoFormToVisitor()
         {
@@ -40,6 +58,26 @@ namespace GALREVAN.OPACModules.Tests
             Assert.Contains("Thư viện Trung tâm", page);
             Assert.Contains("<p>Lỗi</p>", page);
             Assert.DoesNotContain("<form", await Page("visitor"));
+        }
+
+        [Fact]
+        public async Task UpdateSavesDetailsAndAvatarThenRedirectsToReturnUrl()
+        {
+            Assert.Equal("/?saved=1", await Post(An, "an.new@example.com", "an.PNG"));
+            var page = await Page(An);
+            Assert.Contains("Nguyễn Văn Mới", page);
+            Assert.Contains("an.new@example.com", page);
+            Assert.Contains("01/02/2003", page);
+            Assert.Equal(Png, await Client(An).GetByteArrayAsync(Regex.Match(page, "src=\"([^\"]+)\"").Groups[1].Value));
+        }
+
+        [Theory]
+        [InlineData(An, "binh@example.com", "a.png", "Địa chỉ email này đã được sử dụng")]
+        [InlineData("99999999-9999-9999-9999-999999999999", "x@example.com", "a.png", "Hệ thống không tìm thấy tài khoản này")]
+        [InlineData(An, "", "a.txt", "Lỗi không xác định")]
+        public async Task UpdateErrorsComeBackOnTheAccountPage(string userId, string email, string fileName, string message)
+        {
+            Assert.Contains($"<p>{message}</p>", await Page(An, await Post(userId, email, fileName)));
         }
     }
 }

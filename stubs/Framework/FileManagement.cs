@@ -18,6 +18,35 @@ namespace GALREVAN.FileManagementService.Business
     {
         Task ValidFile(IFormFile file);
     }
+
+    public class FileService : IFileService
+    {
+        private readonly string _folder;
+        private readonly string _requestPath;
+
+        public FileService(string folder, string requestPath)
+        {
+            _folder = folder;
+            _requestPath = requestPath;
+        }
+
+        public async Task<FileEntity> UploadAsync(Guid appId, FileEntity fileEntity, IFormFile file, RequestUser actor)
+        {
+            var name = Guid.NewGuid() + Path.GetExtension(fileEntity.FileName);
+            using (var stream = File.Create(Path.Combine(_folder, name)))
+            {
+                await file.CopyToAsync(stream);
+            }
+            fileEntity.FileMetadataObject = new FileMetadata { AbsoluteUri = $"{_requestPath}/{name}" };
+            return fileEntity;
+        }
+    }
+
+    public class FileValidator : IFileValidator
+    {
+        public Task ValidFile(IFormFile file)
+            => file.Length > 0 ? Task.CompletedTask : throw new ArgumentException("FileEmpty");
+    }
 }
 
 namespace GALREVAN.FileManagementService.Common
