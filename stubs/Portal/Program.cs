@@ -20,6 +20,7 @@ using Weikio.PluginFramework.Abstractions;
 var builder = WebApplication.CreateBuilder(args);
 var users = builder.Configuration.GetSection("Users").Get<List<UserModel>>();
 var none = new NoService();
+const string uploadPath = "/uploads";
 var uploads = Directory.CreateDirectory(Path.Combine(builder.Environment.ContentRootPath, "uploads")).FullName;
 builder.Services.AddControllersWithViews();
 builder.Services.AddRazorPages();
@@ -27,7 +28,7 @@ builder.Services.AddSingleton(builder.Configuration.GetSection("TenantSettings")
 builder.Services.AddSingleton<IUserService>(new UserService(users));
 builder.Services.AddSingleton<IResPartnerService>(
     new ResPartnerService(builder.Configuration.GetSection("ResPartners").Get<List<ResPartnerEntity>>()));
-builder.Services.AddSingleton<IFileService>(new FileService(uploads, "/uploads"));
+builder.Services.AddSingleton<IFileService>(new FileService(uploads, uploadPath));
 builder.Services.AddSingleton<IFileValidator, FileValidator>();
 builder.Services.AddSingleton<IPortalSettingService>(none);
 builder.Services.AddSingleton<IBaseCategoryService>(none);
@@ -40,7 +41,7 @@ app.Use((context, next) =>
         context.User = new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, id.ToString()) }, "cookie"));
     return next();
 });
-app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(uploads), RequestPath = "/uploads" });
+app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(uploads), RequestPath = uploadPath });
 app.MapRazorPages();
 app.MapControllerRoute("default", "{controller}/{action}");
 app.Run();
