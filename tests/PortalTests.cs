@@ -32,18 +32,18 @@ namespace GALREVAN.OPACModules.Tests
             return WebUtility.HtmlDecode(await Client(userId).GetStringAsync(url));
         }
 
-        private async Task<string> Post(string userId, string email, string fileName)
+        private async Task<string> Post(string userId, string email, string fileName, string birthdate = "01/02/2003")
         {
             var form = new MultipartFormDataContent
             {
-                { new StringContent(userId), "UserId" },
+                { new StringContent(Binh), "UserId" },
                 { new StringContent("Nguyễn Văn Mới"), "Name" },
                 { new StringContent(email), "Email" },
-                { new StringContent("01/02/2003"), "Birthdate" },
+                { new StringContent(birthdate), "Birthdate" },
                 { new StringContent("/?saved=1"), "returnUrl" },
                 { new ByteArrayContent(Png), "AvatarFile", fileName }
             };
-            var response = await Client(An).PostAsync("/LibraryAccountInformation/UpdateLibraryAccountInfo", form);
+            var response = await Client(userId).PostAsync("/LibraryAccountInformation/UpdateLibraryAccountInfo", form);
             return response.Headers.Location.OriginalString;
         }
 
@@ -64,6 +64,7 @@ namespace GALREVAN.OPACModules.Tests
         public async Task UpdateSavesDetailsAndAvatarThenRedirectsToReturnUrl()
         {
             Assert.Equal("/?saved=1", await Post(An, "an.new@example.com", "an.PNG"));
+            Assert.Contains("error=", await Post(An, "", "a.png", "2003-02-01"));
             var page = await Page(An);
             Assert.Contains("Nguyễn Văn Mới", page);
             Assert.Contains("an.new@example.com", page);

@@ -14,6 +14,7 @@ using GALREVAN.PortalMVC.Controller;
 using System;
 using System.Threading.Tasks;
 using System.Globalization;
+using System.Security.Claims;
 using System.Web;
 
 namespace GALREVAN.OPACModules.AccountInformation.Controllers
@@ -54,6 +55,9 @@ namespace GALREVAN.OPACModules.AccountInformation.Controllers
                     returnUrl = Url.Content(accountDetailUrlPage);
                 }
 
+                Guid.TryParse(User.FindFirstValue(ClaimTypes.NameIdentifier), out Guid userId);
+                accountDetailModel.UserId = userId;
+
                 var actor = new RequestUser
                 {
                      ApplicationId = appId,
@@ -76,8 +80,8 @@ namespace GALREVAN.OPACModules.AccountInformation.Controllers
                     }
                 }
 
-                DateTime.TryParseExact(accountDetailModel.Birthdate, "dd/MM/yyyy", CultureInfo.InvariantCulture,
-                    DateTimeStyles.None, out DateTime birthdate);
+                DateTime? birthdate = string.IsNullOrEmpty(accountDetailModel.Birthdate) ? null
+                    : DateTime.ParseExact(accountDetailModel.Birthdate, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None);
                 var user = await _userService.UpdateAsync(appId, accountDetailModel.UserId, new UserUpdateRequestModel()
                 {
                     Id = accountDetailModel.UserId,
