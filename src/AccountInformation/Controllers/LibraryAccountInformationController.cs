@@ -25,7 +25,7 @@ namespace GALREVAN.OPACModules.AccountInformation.Controllers
         private readonly IPortalSettingService _portalSettingService;
         private readonly IFileService _fileService;
         private readonly IFileValidator _fileValidator;
-        private readonly Microsoft.Extensions.Logging.ILogger<LibraryAccountInformationController> _logger;
+        private readonly ILogger<LibraryAccountInformationController> _logger;
 
         public LibraryAccountInformationController(IUserService userService,
             IPortalSettingService portalSettingService,
